@@ -2,11 +2,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 using System;
 
 public class GameManager : MonoBehaviour
 {
+    public const int NUMBER_OF_LEVELS = 50;
+
+    public enum GameMode { ARCADE = 1, TRAINING = 2 }
+
     public bool isGameStarted = false;
     public int score = 0;
     public int arcadeBestScore = 0;
