@@ -118,7 +118,7 @@ public static class Host
         view.AppendLine("canvases: " + string.Join(", ", Scenes.Canvases.Where(c => c.activeInHierarchy).Select(c => c.name)));
         view.AppendLine("buttons: " + string.Join(", ", live.Where(o => o.GetComponent<Button>() is Button b && b.enabled && b.interactable).Select(o => o.name)));
         foreach (Text text in live.Select(o => o.GetComponent<Text>()).Where(t => t != null && t.enabled && t.text != ""))
-            view.AppendLine("  " + text.gameObject.name + ": " + text.text);
+            view.AppendLine("  " + (text.gameObject.name == "Text" ? text.transform.parent.gameObject.name : text.gameObject.name) + ": " + text.text);
         foreach (string logged in EngineHost.TakeLog())
             view.AppendLine("> " + logged);
         return view.ToString();

@@ -249,9 +249,10 @@ public static class Scenes
         Button("unlockCanvas4", "closeUnlock4Button", gm.HideUnlockCanvas4);
     }
 
-    static AudioSource Audio(GameObject owner, string clipName)
+    static AudioSource Audio(GameObject owner, string clipName, bool loop = false)
     {
         AudioSource audio = owner.AddComponent<AudioSource>();
+        audio.loop = loop || clipName == "KeyGoingDown" || clipName == "BossSoundscape";
         audio.clip = new AudioClip { name = clipName };
         return audio;
     }
@@ -293,10 +294,10 @@ public static class Scenes
 
         GameObject musicObject = New("BackgroundMusic");
         BackgroundMusicManager music = gameplay.backgroundMusicManager = musicObject.AddComponent<BackgroundMusicManager>();
-        music.tracks = new[] { Audio(musicObject, "Track1"), Audio(musicObject, "Track2"), Audio(musicObject, "Track3") };
-        music.bossMusic = Audio(musicObject, "BossMusic");
-        music.bonusMusic = Audio(musicObject, "BonusMusic");
-        music.endMusic = Audio(musicObject, "EndMusic");
+        music.tracks = new[] { Audio(musicObject, "Track1", true), Audio(musicObject, "Track2", true), Audio(musicObject, "Track3", true) };
+        music.bossMusic = Audio(musicObject, "BossMusic", true);
+        music.bonusMusic = Audio(musicObject, "BonusMusic", true);
+        music.endMusic = Audio(musicObject, "EndMusic", true);
 
         GameObject fx = New("SFX");
         gameplay.sfxManager = fx.AddComponent<SFXManager>();
@@ -329,7 +330,8 @@ public static class Scenes
         ball.AddComponent<SpriteRenderer>();
         ball.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
         bossEye.raysContainer = New("Rays", eye);
-        for (int i = 1; i <= 8; i++)
+        // Each ray's delay shrinks by 1.2 from 1.5 s; the white fade starts at the 13th.
+        for (int i = 1; i <= 14; i++)
             New("Ray" + i, bossEye.raysContainer);
         bossEye.canvasWhite = Canvas("bossWhiteCanvas");
         bossEye.canvasWhite.AddComponent<Image>();

@@ -74,7 +74,7 @@ public class AchievementManager : MonoBehaviour
                 state = "collected";
             else if (isToCollect)
                 state = "collect " + achievements[i].coins + " coins";
-            item.GetComponentInChildren<Text>().text = achievements[i].score + " " + achievements[i].type + ": " + state;
+            item.GetComponentInChildren<Text>(true).text = achievements[i].score + " " + achievements[i].type + ": " + state;
 
             int index = i;
             item.GetComponent<Button>().interactable = isToCollect;

@@ -14,7 +14,8 @@ public class BackgroundMusicManager : MonoBehaviour
     public float fadeOutSpeed = 1f;
     int currentTrack;
 
-    void Start()
+    // Awake, so the first track is already playing when the GameplayManager starts a boss level.
+    void Awake()
     {
         StartNextTrack(true);
     }

@@ -23,7 +23,7 @@ public class ChooseLevelMenu : MonoBehaviour
             item.transform.parent = itemsContainer;
             item.name = "LevelItem" + i;
             item.SetActive(true);
-            item.GetComponentInChildren<Text>().text = "" + (i + 1);
+            item.GetComponentInChildren<Text>(true).text = "" + (i + 1);
 
             int level = i;
             item.GetComponent<Button>().onClick.AddListener(() => gameManager.LoadTrainingLevel(level));

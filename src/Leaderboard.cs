@@ -29,7 +29,7 @@ public class Leaderboard : MonoBehaviour
             row.transform.parent = rowsContainer;
             row.name = "LeaderboardRow" + position;
             row.SetActive(true);
-            row.GetComponentInChildren<Text>().text = position + ". " + score.Key + " (" + score.Value + " players)";
+            row.GetComponentInChildren<Text>(true).text = position + ". " + score.Key + " (" + score.Value + " players)";
             position++;
         }
     }

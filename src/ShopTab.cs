@@ -32,7 +32,7 @@ public class ShopTab : MonoBehaviour
                 state = "Equipped";
             else if (gameManager.ItemIsAlreadyBought(i))
                 state = "Owned";
-            item.GetComponentInChildren<Text>().text = state;
+            item.GetComponentInChildren<Text>(true).text = state;
 
             int index = i;
             item.GetComponent<Button>().onClick.AddListener(() => PressItem(index));

@@ -90,13 +90,8 @@ namespace UnityEngine
             return objects.ToList().Where(o => !liveOnly || o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
         }
 
-        static void RunFrame()
+        static void StartPending()
         {
-            frame++;
-            Time.unscaledDeltaTime = FrameTime;
-            Time.deltaTime = FrameTime * Time.timeScale;
-            Time.time += Time.deltaTime;
-
             foreach (MonoBehaviour behaviour in Behaviours(true).Where(b => !b.awoken))
                 if (behaviour.gameObject.activeInHierarchy && !behaviour.awoken)
                     behaviour.Wake();
@@ -107,6 +102,16 @@ namespace UnityEngine
                 behaviour.started = true;
                 behaviour.Call("Start");
             }
+        }
+
+        static void RunFrame()
+        {
+            frame++;
+            Time.unscaledDeltaTime = FrameTime;
+            Time.deltaTime = FrameTime * Time.timeScale;
+            Time.time += Time.deltaTime;
+
+            StartPending();
             foreach (MonoBehaviour behaviour in Behaviours(true).Where(b => b.started))
                 if (behaviour.gameObject.activeInHierarchy && behaviour.enabled)
                     behaviour.Call("Update");
@@ -116,6 +121,8 @@ namespace UnityEngine
             foreach (MonoBehaviour behaviour in Behaviours(true))
                 if (behaviour.gameObject.activeInHierarchy)
                     behaviour.RunCoroutines();
+            // What became active during the frame starts before the next frame, and before any touch.
+            StartPending();
 
             Input.keysDown.Clear();
             Input.mouseDown = false;

@@ -109,10 +109,14 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>No sound comes out: each change of state is logged with the clip's name.</summary>
+    /// <summary>
+    /// No sound comes out: each change of state is logged with the clip's name. A clip that does not
+    /// loop is over as soon as it is played.
+    /// </summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
+        public bool loop;
         public float volume = 1f;
         public float pitch = 1f;
         public bool isPlaying;
@@ -120,7 +124,7 @@ namespace UnityEngine
 
         void Log(string verb) { EngineHost.Log("audio " + verb + " " + clip.name); }
 
-        public void Play() { isPlaying = true; isPaused = false; Log("play"); }
+        public void Play() { isPlaying = loop; isPaused = false; Log("play"); }
 
         public void Stop()
         {
