@@ -22,18 +22,10 @@ public static class Play
         Host.Start(DataPath);
     }
 
-    /// <summary>Runs the commands and returns what the last one printed.</summary>
+    /// <summary>Runs the commands and returns all they printed.</summary>
     public static string Do(params string[] commands)
     {
-        string output = "";
-        foreach (string command in commands)
-            output = Host.Execute(command);
-        return output;
-    }
-
-    public static string Repeat(int times, string command)
-    {
-        return string.Concat(Enumerable.Range(0, times).Select(i => Host.Execute(command)));
+        return string.Concat(commands.Select(Host.Execute));
     }
 
     public static GameManager Game { get { return UnityEngine.Object.FindObjectOfType<GameManager>(); } }
