@@ -58,10 +58,11 @@ public static class Host
                 button.onClick.Invoke();
                 break;
             case "hit":
-                GameObject target = Find(argument);
-                Collider2D collider = target?.GetComponent<Collider2D>();
-                if (collider == null || !collider.enabled)
+                GameObject target = EngineHost.Objects.FirstOrDefault(o => o.name == argument && o.activeInHierarchy
+                    && o.GetComponent<Collider2D>() is Collider2D c && c.enabled);
+                if (target == null)
                     return "nothing to touch named " + argument;
+                Collider2D collider = target.GetComponent<Collider2D>();
                 GameObject player = UnityEngine.Object.FindObjectOfType<PlayerController>().gameObject;
                 target.SendMessage("OnTriggerEnter2D", player.GetComponent<Collider2D>());
                 target.SendMessage("OnCollisionEnter2D", new Collision2D(player));

@@ -198,6 +198,7 @@ public class LaserEnemy : MonoBehaviour
             GetComponent<Collider2D>().enabled = false;
             gameManager.isEnemyMoving = true;
             StartCoroutine(BackToStartPosition());
+            StartCoroutine(LasersCoroutine());
         }
     }
 

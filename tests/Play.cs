@@ -33,10 +33,10 @@ public static class Play
     public static GameObject Find(string name) { return Host.Find(name); }
 
     /// <summary>A training game started at the chosen level (saved progress up to it).</summary>
-    public static void TrainingAt(int level, string prefs = "termsOfServiceShown=1")
+    public static string TrainingAt(int level, string prefs = "termsOfServiceShown=1")
     {
         Start(prefs, "{\"maxLevelTrainingReached\":" + Math.Max(level, 1) + "}");
-        Do("click playButton", "click LevelItem" + level, "wait 1.5");
+        return Do("click playButton", "click LevelItem" + level, "wait 1.5");
     }
 
     /// <summary>An arcade run paid for from the coins, with arcade mode unlocked.</summary>
