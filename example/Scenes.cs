@@ -393,8 +393,8 @@ public static class Scenes
         }
         else if (index == 2)
         {
-            New("ScrollingElement", level, true, 0f, 6f).AddComponent<ScrollingElement>();
-            New("LavaWaterfall", level, true, 0f, 8f).AddComponent<LavaWaterfall>().moveTo = new Vector3(0f, -2f, 0f);
+            New("ScrollingElement", level, true, 12f, 6f).AddComponent<ScrollingElement>();
+            New("LavaWaterfall", level, true, 4f, 8f).AddComponent<LavaWaterfall>().moveTo = new Vector3(0f, -2f, 0f);
         }
         else if (index == 3)
         {

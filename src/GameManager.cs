@@ -1204,6 +1204,9 @@ public class GameManager : MonoBehaviour
 
     private void AE_OpenMenu(string menu_type)
     {
+        string eventName = "open_menu_" + menu_type; // custom event naming
+
+        AnalyticsEvent.Custom(eventName, null);
     }
 
     private void AE_ShowPopup(string popup_type)
