@@ -33,25 +33,42 @@ public class SceneryTests
     }
 
     [Fact]
-    public void MovingElementsGoBetweenTheirEnds()
+    public void TheMovingFloorGoesBetweenAAndB()
     {
         Play.TrainingAt(1);
         List<float> floor = Sample(4.2f, () => X("MovingFloor"));
         Assert.InRange(floor.Min(), -4f, -3.8f);
         Assert.InRange(floor.Max(), 3.8f, 4f);
+    }
+
+    [Fact]
+    public void PingPongGoesBetweenItsLeftAndRight()
+    {
+        Play.TrainingAt(1);
         List<float> pingPong = Sample(2f, () => Play.Find("PingPong").transform.localPosition.x);
         Assert.Equal(new[] { -4f, 4f }, new[] { pingPong.Min(), pingPong.Max() });
+    }
 
+    [Fact]
+    public void TheScrollingElementStartsAgainOnceItReachesItsX()
+    {
         Play.TrainingAt(2);
         List<float> scrolling = Sample(2f, () => X("ScrollingElement"));
         Assert.Equal(-15f, scrolling.Min());
         Assert.True(scrolling.IndexOf(-15f) > 0 && scrolling[scrolling.IndexOf(-15f) - 1] > 14.9f);
-        Play.Do("wait 4");
+    }
+
+    [Fact]
+    public void TheLavaWaterfallSlidesToItsTarget()
+    {
+        Play.TrainingAt(2);
+        Assert.True(Play.Find("LavaWaterfall").transform.position.y > 6f);
+        Play.Do("wait 5");
         Assert.Equal("(0, -2, 0)", Play.Find("LavaWaterfall").transform.position.ToString());
     }
 
     [Fact]
-    public void OnlyItsEnemySwitchesTheWindParticlesAndTheSecondEnemyFollowsTheFirst()
+    public void OnlyItsEnemySwitchesTheWindParticles()
     {
         Play.TrainingAt(3);
         Play.Do("hit WindParticle");
@@ -59,7 +76,13 @@ public class SceneryTests
         Play.Find("WindParticle").SendMessage("OnTriggerEnter2D", Play.Find("Enemy").GetComponent<Collider2D>());
         Assert.False(Play.Find("OtherWind").GetComponent<ParticleSystem>().isPlaying);
         Assert.True(Play.Find("MyWind").GetComponent<ParticleSystem>().isPlaying);
+    }
 
+    [Fact]
+    public void TheSecondEnemyKeepsTheFirstOnesDistance()
+    {
+        Play.TrainingAt(3);
+        Play.Find("EnemyPath").GetComponent<BansheeGz.BGSpline.Components.BGCcCursorChangeLinear>().Speed = 8f;
         Play.Do("wait 1");
         Assert.Equal(X("Enemy"), X("SecondEnemy"));
         Assert.True(X("Enemy") < 9f);
