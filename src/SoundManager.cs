@@ -46,28 +46,123 @@ public class SoundManager : MonoBehaviour
             sounds[index].Play();
     }
 
-    public void PlayGUISound1() { PlaySound(0); }
-    public void PlayGUISound2() { PlaySound(1); }
-    public void PlayPauseSound() { PlaySound(2); }
-    public void PlayBuySound() { PlaySound(3); }
-    public void PlayLightsOnSound() { PlaySound(4); }
-    public void PlayLightsOffSound() { PlaySound(5); }
-    public void PlayTrainingCollisionSound() { PlaySound(6); }
-    public void PlayBossHitSound() { PlaySound(7); }
-    public void PlayBossWheelSound() { PlaySound(9); }
-    public void PlayBossSwitchOnSound() { PlaySound(10); }
-    public void PlayBossSwitchOffSound() { PlaySound(11); }
-    public void PlayBossBlockSound1() { PlaySound(12); }
-    public void PlayBossBlockSound2() { PlaySound(13); }
-    public void PlayBossLaserSound1() { PlaySound(14); }
-    public void PlayBossLaserSound2() { PlaySound(15); }
-    public void PlayBonusModeEndedSound() { PlaySound(16); }
-    public void PlayCoinsAppearSound() { PlaySound(17); }
-    public void PlayCoinsCollectedSound() { PlaySound(18); }
-    public void PlaySpikyWallsSound() { PlaySound(19); }
-    public void PlayLastBossExplosionSound() { PlaySound(20); }
-    public void PlayKeyGoingDownSound() { PlaySound(21); }
-    public void StopKeyGoingDownSound() { StopSoundByIndex(21); }
-    public void PlayTouchKeySound() { PlaySound(22); }
-    public void PlayFinalFadeSound() { PlaySound(23); }
+    public void PlayGUISound1()
+    {
+        PlaySound(0);
+    }
+
+    public void PlayGUISound2()
+    {
+        PlaySound(1);
+    }
+
+    public void PlayPauseSound()
+    {
+        PlaySound(2);
+    }
+
+    public void PlayBuySound()
+    {
+        PlaySound(3);
+    }
+
+    public void PlayLightsOnSound()
+    {
+        PlaySound(4);
+    }
+
+    public void PlayLightsOffSound()
+    {
+        PlaySound(5);
+    }
+
+    public void PlayTrainingCollisionSound()
+    {
+        PlaySound(6);
+    }
+
+    public void PlayBossHitSound()
+    {
+        PlaySound(7);
+    }
+
+    public void PlayBossWheelSound()
+    {
+        PlaySound(9);
+    }
+
+    public void PlayBossSwitchOnSound()
+    {
+        PlaySound(10);
+    }
+
+    public void PlayBossSwitchOffSound()
+    {
+        PlaySound(11);
+    }
+
+    public void PlayBossBlockSound1()
+    {
+        PlaySound(12);
+    }
+
+    public void PlayBossBlockSound2()
+    {
+        PlaySound(13);
+    }
+
+    public void PlayBossLaserSound1()
+    {
+        PlaySound(14);
+    }
+
+    public void PlayBossLaserSound2()
+    {
+        PlaySound(15);
+    }
+
+    public void PlayBonusModeEndedSound()
+    {
+        PlaySound(16);
+    }
+
+    public void PlayCoinsAppearSound()
+    {
+        PlaySound(17);
+    }
+
+    public void PlayCoinsCollectedSound()
+    {
+        PlaySound(18);
+    }
+
+    public void PlaySpikyWallsSound()
+    {
+        PlaySound(19);
+    }
+
+    public void PlayLastBossExplosionSound()
+    {
+        PlaySound(20);
+    }
+
+    public void PlayKeyGoingDownSound()
+    {
+        PlaySound(21);
+    }
+
+    public void StopKeyGoingDownSound()
+    {
+        StopSoundByIndex(21);
+    }
+
+    public void PlayTouchKeySound()
+    {
+        PlaySound(22);
+    }
+
+    public void PlayFinalFadeSound()
+    {
+        PlaySound(23);
+    }
 }
