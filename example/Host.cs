@@ -41,7 +41,9 @@ public static class Host
         switch (command)
         {
             case "wait":
-                EngineHost.RunFrames((int)Math.Round(float.Parse(argument, CultureInfo.InvariantCulture) / EngineHost.FrameTime));
+                if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+                    return "no number of seconds: " + argument;
+                EngineHost.RunFrames((int)Math.Round(seconds / EngineHost.FrameTime));
                 return null;
             case "tap":
                 EngineHost.Tap();
