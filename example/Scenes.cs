@@ -136,7 +136,7 @@ public static class Scenes
             gameManager.player.skins[i] = new UnityEngine.Sprite { name = "Skin" + i };
         player.AddComponent<BoxCollider2D>();
         player.AddComponent<Animator>();
-        gameManager.mainCamera = Camera.main ?? Object.FindObjectOfType<Camera>();
+        gameManager.mainCamera = Camera.main;
 
         GameObject transitionCanvas = Canvas("transitionCanvas");
         gameManager.transitionRect = New("transitionRect", transitionCanvas, false).AddComponent<TransitionRect>();
