@@ -31,6 +31,7 @@ namespace UnityEngine
         {
             Dictionary<object, object> copies = new Dictionary<object, object>();
             GameObject copy = ((GameObject)original).CloneInto(copies);
+            copy.name += "(Clone)";
             foreach (Component component in copies.Values.OfType<Component>())
                 component.RemapReferences(copies);
             copy.transform.position = position;
@@ -145,7 +146,7 @@ namespace UnityEngine
 
         internal GameObject CloneInto(Dictionary<object, object> copies)
         {
-            GameObject copy = new GameObject(name + (copies.Count == 0 ? "(Clone)" : ""));
+            GameObject copy = new GameObject(name);
             copies[this] = copy;
             copies[transform] = copy.transform;
             copy.tag = tag;
