@@ -365,12 +365,10 @@ public static class Scenes
             controller.levelType = LevelController.LevelType.Boss;
             BuildBoss(level, index / 5 % 3);
             if (index == 4)
-            {
                 Sprite<BossTutorialText>(New("BossTutorialText", level)).secondsBeforeDisappearing = 3f;
-                BossSoundScape soundScape = New("BossSoundScape", level).AddComponent<BossSoundScape>();
-                soundScape.gameplayManager = gameplay;
-                soundScape.soundIndex = SoundNames.Length - 1;
-            }
+            BossSoundScape soundScape = New("BossSoundScape", level).AddComponent<BossSoundScape>();
+            soundScape.gameplayManager = gameplay;
+            soundScape.soundIndex = SoundNames.Length - 1;
             return;
         }
 
@@ -425,7 +423,8 @@ public static class Scenes
     {
         GameObject boss = New(kind == 0 ? "BlockEnemy" : kind == 1 ? "LaserEnemy" : "RotatingBoss", level, true, 0f, 2f);
         boss.tag = "Enemy";
-        boss.AddComponent<BoxCollider2D>();
+        // Off until the block's or laser's strike; the rotating boss switches its own on.
+        boss.AddComponent<BoxCollider2D>().enabled = false;
         if (kind == 2)
         {
             Sprite<RotatingBoss>(boss).startSpeed = 90f;

@@ -307,12 +307,16 @@ public class GameplayManager : MonoBehaviour
         gameManager.SetupBossBackground();
         sfxManager.ShowBossFX();
         isInBossMode = true;
+        gameManager.ShowBossFightText();
+        PlayBossAppearSound();
     }
 
     void _StartBossMode()
     {
         isInBossMode = true;
         bossEye.GetComponent<BossEye>().OpenEye(2f);
+        gameManager.HideBossFightText();
+        PlayBossMusic();
         _LoadLevel();
     }
 

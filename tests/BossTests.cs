@@ -12,13 +12,19 @@ public class BossTests
     [Fact]
     public void TheBossIsDefeatedThenTheBonusCoinsAreCollectedAndTheShopUnlocks()
     {
-        Assert.Contains("audio play BossSwitchOff", Play.TrainingAt(4));
+        string view = Play.TrainingAt(4);
+        Assert.Contains("audio play BossSwitchOff", view);
+        Assert.Contains("audio play BossAppear", view);
+        Assert.Contains("bossFightText: Boss fight", view);
         Assert.True(Play.Find("BossEye") != null && Play.Find("bossFloorLine") != null && Play.Find("bossFX") != null);
         Assert.False(Play.Find("floor").GetComponent<SpriteRenderer>().enabled);
         Assert.Equal(Play.Game.bossBackgroundColor, Camera.main.backgroundColor);
         Assert.Null(Play.Find("Level4"));
-        Play.Do("wait 1.7");
+        view = Play.Do("wait 1.7");
         Assert.NotNull(Play.Find("Level4"));
+        Assert.Null(Play.Find("bossFightText"));
+        Assert.Contains("audio play BossMusic", view);
+        Assert.Contains("nothing to touch named BlockEnemy", Play.Do("hit BlockEnemy"));
         Play.Do("wait 0.5", "hit ScoreTrigger", "wait 1");
         Assert.InRange(Play.Find("EyeLidTop").transform.localScale.y, 0.18f, 0.25f);
 
@@ -27,8 +33,9 @@ public class BossTests
         Assert.Equal(1, PlayerPrefs.GetInt("shop"));
         Play.Until(() => Play.Find("Coins").transform.childCount > 0 && Play.Find("Coins").transform.childCount == Play.Gameplay.bonusCoinsToCollect);
         Assert.InRange(Play.Gameplay.bonusCoinsToCollect, 12, 21);
-        string view = Play.Do("hit Coin(Clone)");
+        view = Play.Do("hit Coin(Clone)");
         Assert.Contains("audio play CoinsCollected", view);
+        Assert.Contains("audio pause BossMusic", view);
         Assert.Equal(1, Persistency.Load().coins);
 
         Play.Until(() => !Play.Gameplay.isInBonusMode);
@@ -43,14 +50,21 @@ public class BossTests
     [Fact]
     public void TheLaserAndRotatingBossesRunToTheirEnd()
     {
-        Play.TrainingAt(9);
+        Assert.Contains("bossFightText: Boss fight", Play.TrainingAt(9));
+        string view = Play.Do("wait 1.7");
+        Assert.Contains("audio play BossMusic", view);
+        Assert.Contains("audio play BossSoundscape", view);
+        Assert.Contains("nothing to touch named LaserEnemy", Play.Do("hit LaserEnemy"));
         Play.Until(() => ColliderOn("LaserEnemy"));
-        Play.Do("hit LaserEnemy");
+        Assert.Contains("audio play BossHit", Play.Do("hit LaserEnemy"));
         Play.Until(() => Play.Gameplay.isInBonusMode);
         Assert.Equal(10, Persistency.Load().maxLevelTrainingReached);
+        Assert.Contains("audio stop BossSoundscape", Host.View());
 
         Play.TrainingAt(14);
-        Play.Do("wait 3");
+        view = Play.Do("wait 3");
+        Assert.Contains("audio play BossMusic", view);
+        Assert.Contains("audio play BossSoundscape", view);
         float angle = Play.Find("RotatingBoss").transform.localEulerAngles.z;
         Assert.True(angle > 0f);
         for (int i = 0; i < 10; i++)
