@@ -60,16 +60,16 @@ public static class Host
                 button.onClick.Invoke();
                 break;
             case "hit":
-                GameObject target = EngineHost.Objects.FirstOrDefault(o => o.name == argument && o.activeInHierarchy
-                    && o.GetComponent<Collider2D>() is Collider2D c && c.enabled);
-                if (target == null)
-                    return "nothing to touch named " + argument;
-                Collider2D collider = target.GetComponent<Collider2D>();
-                GameObject player = UnityEngine.Object.FindObjectOfType<PlayerController>().gameObject;
-                target.SendMessage("OnTriggerEnter2D", player.GetComponent<Collider2D>());
-                target.SendMessage("OnCollisionEnter2D", new Collision2D(player));
-                player.SendMessage("OnTriggerEnter2D", collider);
-                player.SendMessage("OnCollisionEnter2D", new Collision2D(target));
+                // "hit NAME by OTHER" plays the physics' part between two objects; the player is the default toucher.
+                string[] names = argument.Split(" by ", 2);
+                GameObject target = Touchable(names[0]);
+                GameObject other = names.Length > 1 ? Touchable(names[1]) : UnityEngine.Object.FindObjectOfType<PlayerController>().gameObject;
+                if (target == null || other == null)
+                    return "nothing to touch named " + (target == null ? names[0] : names[1]);
+                target.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
+                target.SendMessage("OnCollisionEnter2D", new Collision2D(other));
+                other.SendMessage("OnTriggerEnter2D", target.GetComponent<Collider2D>());
+                other.SendMessage("OnCollisionEnter2D", new Collision2D(target));
                 break;
             case "app":
                 string[] messages = { "pause", "resume", "blur", "focus" };
@@ -82,10 +82,16 @@ public static class Host
             case "inspect":
                 return Inspect(argument);
             default:
-                return "unknown command " + command + " (wait S, tap, key K, click NAME, hit NAME, app pause|resume|blur|focus, inspect NAME)";
+                return "unknown command " + command + " (wait S, tap, key K, click NAME, hit NAME [by OTHER], app pause|resume|blur|focus, inspect NAME)";
         }
         EngineHost.RunFrames(1);
         return null;
+    }
+
+    static GameObject Touchable(string name)
+    {
+        return EngineHost.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy
+            && o.GetComponent<Collider2D>() is Collider2D c && c.enabled);
     }
 
     static string Inspect(string name)

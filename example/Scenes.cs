@@ -357,6 +357,8 @@ public static class Scenes
     {
         GameObject level = New("Level" + index, gameplay.levelsContainer);
         LevelController controller = level.AddComponent<LevelController>();
+        // The camera's size, eased back to after level 8, whose CustomCamera zooms it out.
+        controller.cameraDistanceTo = index == 8 ? 0f : 8f;
         GameObject scoreTrigger = New("ScoreTrigger", level, true, -6f, 3f);
         scoreTrigger.AddComponent<IncreaseScoreObject>();
         scoreTrigger.AddComponent<BoxCollider2D>().isTrigger = true;

@@ -21,13 +21,14 @@ public class SceneryTests
     static float X(string name) { return Play.Find(name).transform.position.x; }
 
     [Fact]
-    public void TheCustomCameraZoomsOutToEighteenAndBackIn()
+    public void TheCustomCameraZoomsOutToEighteenAndTheNextLevelEasesItBack()
     {
         Play.TrainingAt(8);
         Assert.InRange(Camera.main.orthographicSize, 11f, 14f);
         Play.Do("wait 1.5");
         Assert.Equal(18f, Camera.main.orthographicSize);
-        UnityEngine.Object.FindObjectOfType<CustomCamera>().StartZoomIn();
+        Play.Do("key N", "wait 2.5");
+        Assert.Equal(18f, Camera.main.orthographicSize);
         Play.Do("wait 2.2");
         Assert.Equal(8f, Camera.main.orthographicSize);
     }
@@ -71,9 +72,11 @@ public class SceneryTests
     public void OnlyItsEnemySwitchesTheWindParticles()
     {
         Play.TrainingAt(3);
-        Play.Do("hit WindParticle");
+        Play.Do("hit WindParticle", "hit WindParticle by SecondEnemy");
         Assert.True(Play.Find("OtherWind").GetComponent<ParticleSystem>().isPlaying);
-        Play.Find("WindParticle").SendMessage("OnTriggerEnter2D", Play.Find("Enemy").GetComponent<Collider2D>());
+        Assert.False(Play.Find("MyWind").GetComponent<ParticleSystem>().isPlaying);
+        Assert.Contains("nothing to touch named Nobody", Play.Do("hit WindParticle by Nobody"));
+        Play.Do("hit WindParticle by Enemy");
         Assert.False(Play.Find("OtherWind").GetComponent<ParticleSystem>().isPlaying);
         Assert.True(Play.Find("MyWind").GetComponent<ParticleSystem>().isPlaying);
     }
