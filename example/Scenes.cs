@@ -158,7 +158,6 @@ public static class Scenes
     {
         Label("startScreenCanvas", "titleTextObject", "Jump");
         Label("startScreenCanvas", "coinsTextTitle", "0");
-        Label("startScreenCanvas", "startMenuCoinsText", "0");
         Button("trainingModeLayer", "playButton", gm.ShowConfirmPopup);
         Button("trainingModeLayer", "switchToArcadeButton", () => gm.SwitchToArcadeMode());
         Button("arcadeModeLayer", "goToArcadeModeButton", gm.ShowConfirmPopup).AddComponent<UnlockableObject>().key = "arcadeMode";
@@ -222,7 +221,7 @@ public static class Scenes
         Button("watchAdCanvas", "watchAdButton", gm.HideWatchAdCanvas, () => Gameplay().SkipLevel());
         Button("watchAdCanvas", "closeWatchAdButton", gm.HideWatchAdCanvasWithAnimation);
         Button("pauseMenuCanvas", "resumeButton", gm.ResumeGame);
-        Button("pauseMenuCanvas", "exitButton", gm.ExitMainGame);
+        Button("pauseMenuCanvas", "exitButton", gm.UpdateSavedData, gm.ExitMainGame);
         Button("pauseMenuCanvas", "backgroundEffectsButton", gm.ToggleBackgroundEffects);
 
         Label("gameOverMenuCanvas", "arcadeFinalScoreText", "0");

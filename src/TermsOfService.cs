@@ -1,21 +1,20 @@
 using UnityEngine;
 
 /// <summary>
-/// The terms of service canvas: shown on the first start only, which PlayerPrefs remembers.
+/// The terms of service canvas: shown on each start until the player accepts them, which PlayerPrefs
+/// remembers.
 /// </summary>
 public class TermsOfService : MonoBehaviour
 {
     public void HandleCanvas()
     {
-        bool isFirstStart = !PlayerPrefs.HasKey("termsOfServiceShown");
-        gameObject.SetActive(isFirstStart);
-        if (isFirstStart)
-            PlayerPrefs.SetInt("termsOfServiceShown", 1);
+        gameObject.SetActive(!PlayerPrefs.HasKey("termsOfServiceShown"));
     }
 
     // Called by the canvas's button.
     public void HideCanvas()
     {
+        PlayerPrefs.SetInt("termsOfServiceShown", 1);
         gameObject.SetActive(false);
     }
 }

@@ -69,7 +69,8 @@ public class ArcadeTests
         for (int i = 0; i < 10; i++)
             Play.Do("hit ScoreTrigger");
         Play.Do("click pauseButton", "click exitButton", "wait 1.5");
-        Assert.Equal(new[] { 1, 35 }, new[] { Persistency.Load().lastArcadeLevelReached, Persistency.Load().coins });
+        PlayerData saved = Persistency.Load();
+        Assert.Equal(new[] { 1, 35, 10, 1, 0 }, new[] { saved.lastArcadeLevelReached, saved.coins, saved.arcadeBestScore, saved.timesPlayed, saved.trainingLastScore });
 
         string view = Play.Do("click goToArcadeModeButton");
         Assert.Contains("confirmPlayPopup", view);

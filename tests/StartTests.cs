@@ -11,6 +11,9 @@ public class StartTests
         string view = Host.View();
         Assert.Contains("canvases: transitionCanvas, startScreenCanvas, termsOfServicesCanvas", view);
         Assert.Contains("coinsTextTitle: 0", view);
+        Assert.DoesNotContain("startMenuCoinsText", view);
+        Host.Start(Play.DataPath);
+        Assert.Contains("termsOfServicesCanvas", Host.View());
         Assert.True(Play.Find("trainingModeLayer") != null && Play.Find("arcadeModeLayer") == null);
 
         view = Play.Do("click switchToArcadeButton");
@@ -21,6 +24,7 @@ public class StartTests
         Assert.Contains("audio play LightsOn", view);
         Assert.Equal(Play.Game.practiceModeBackgroundColor, Camera.main.backgroundColor);
         Assert.Contains("no button to press named Nothing", Play.Do("click Nothing"));
+        Assert.DoesNotContain("termsOfServicesCanvas", Play.Do("click acceptTermsButton"));
 
         File.WriteAllText(Path.Combine(Play.DataPath, "playerData.json"), "{\"coins\":42}");
         Host.Start(Play.DataPath);

@@ -37,12 +37,16 @@ public class TrainingTests
         Assert.NotNull(Play.Find("Level1"));
         Assert.Equal(0f, Play.Find("progressFill").GetComponent<Image>().fillAmount);
         Assert.Equal(1, Persistency.Load().maxLevelTrainingReached);
+
+        Play.Do("click pauseButton", "click exitButton", "wait 1.5");
+        PlayerData saved = Persistency.Load();
+        Assert.Equal(new[] { 10, 10, 1 }, new[] { saved.trainingBestScore, saved.trainingLastScore, saved.timesPlayed });
     }
 
     [Fact]
     public void SavedProgressOffersOneItemALevelReached()
     {
-        Play.Start(savedData: "{\"maxLevelTrainingReached\":2}");
+        Play.Start(savedData: "{\"maxLevelTrainingReached\":2,\"trainingBestScore\":25}");
         string view = Play.Do("click playButton");
         Assert.Contains("chooseTrainingLevelCanvas", view);
         Assert.Contains("LevelItem0, LevelItem1, LevelItem2", view);
@@ -56,6 +60,8 @@ public class TrainingTests
         Assert.Contains("scoreText: 20", view);
         Assert.NotNull(Play.Find("Level2"));
         Assert.Equal(2, Play.Game.chosenLevel);
+        Play.Do("click pauseButton", "click exitButton");
+        Assert.Equal(new[] { 25, 20 }, new[] { Persistency.Load().trainingBestScore, Persistency.Load().trainingLastScore });
 
         Play.Start(savedData: "{\"maxLevelTrainingReached\":2}");
         view = Play.Do("click playButton", "click LevelItem0", "wait 1.5");
