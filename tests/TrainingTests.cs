@@ -61,7 +61,8 @@ public class TrainingTests
         Assert.NotNull(Play.Find("Level2"));
         Assert.Equal(2, Play.Game.chosenLevel);
         Play.Do("click pauseButton", "click exitButton");
-        Assert.Equal(new[] { 25, 20 }, new[] { Persistency.Load().trainingBestScore, Persistency.Load().trainingLastScore });
+        PlayerData saved = Persistency.Load();
+        Assert.Equal(new[] { 25, 20 }, new[] { saved.trainingBestScore, saved.trainingLastScore });
 
         Play.Start(savedData: "{\"maxLevelTrainingReached\":2}");
         view = Play.Do("click playButton", "click LevelItem0", "wait 1.5");
