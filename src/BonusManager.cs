@@ -41,8 +41,9 @@ public class BonusManager : MonoBehaviour
         gameplayManager.bonusCoinsDisappeared = 0;
 
         timeInterval = Random.Range(0.2f, 0.4f);
-        // The 0.1 s delay and the interval are fixed per group; CancelInvoke in SpawnCoin is the
-        // only stop.
+        // The 0.1 s delay and the interval are fixed per group; a group left unfinished is stopped
+        // before the new one starts, and CancelInvoke in SpawnCoin stops a finished one.
+        CancelInvoke();
         InvokeRepeating("SpawnCoin", 0.1f, timeInterval);
     }
 

@@ -969,11 +969,6 @@ public class GameManager : MonoBehaviour
         UpdateTexts();
         ShowGameOverMenu();
 
-        /////////////////////////////////////////////////
-        // ANALYTICS EVENT
-        AE_ShowPopup("game_over");
-        /////////////////////////////////////////////////
-
         if (gameMode == 1)
             CheckAchievements("jumps_arcade", score); // check achievements after updating score
 

@@ -544,7 +544,7 @@ public class GameplayManager : MonoBehaviour
         }
 
         // Now we categorize and store the levels in a 2dim array
-        categorizedLevels = new GameObject[6, numberOfLevels];
+        categorizedLevels = new GameObject[6, levelsContainer.transform.childCount];
 
         // We store all levels in a standard order
         numberOfLevels = levelsContainer.transform.childCount;  // Get number of available levels and store in numberLevels
@@ -658,7 +658,7 @@ public class GameplayManager : MonoBehaviour
     {
         AnalyticsEvent.Custom(GetGameModeString() + "_level_skipped", new Dictionary<string, object>
             {
-                { "level", levelIndex - 1},
+                { "level", levelIndex},
                 { "tries", livesLostInCurrentLevel},
                 { "time_since_when_game_started",  TimeSinceWhenGameStarted()},
                 { "time_since_when_level_started", TimeSinceWhenLevelStarted()}
@@ -670,7 +670,7 @@ public class GameplayManager : MonoBehaviour
     {
         AnalyticsEvent.Custom(GetGameModeString() + "_level_chosen", new Dictionary<string, object>
             {
-                { "level", levelIndex - 1},
+                { "level", levelIndex},
             }
         );
     }

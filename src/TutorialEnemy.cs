@@ -25,14 +25,14 @@ public class TutorialEnemy : MonoBehaviour
         }
         // The horizontal gap is measured once, so the label keeps its side and distance as the
         // enemy moves.
-        distanceXWithEnemy = Mathf.Abs(tutorialChildText.transform.position.x - transform.position.x);
+        distanceXWithEnemy = tutorialChildText.transform.position.x - transform.position.x;
     }
 
     void Update()
     {
         if (gameManager.gameMode == 2 && !gameManager.tutorialPassed && !isEnemyTextDisappeared)
         {
-            tutorialChildText.transform.position = new Vector3(transform.position.x - distanceXWithEnemy, transform.position.y, transform.position.z);
+            tutorialChildText.transform.position = new Vector3(transform.position.x + distanceXWithEnemy, transform.position.y, transform.position.z);
             
             distance = levelPath.GetComponent<BGCcCursor>().DistanceRatio;
 
