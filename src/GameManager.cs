@@ -127,7 +127,7 @@ public class GameManager : MonoBehaviour
         // Keeps the raw template with its "_sc_" and "_pe_" placeholders before any replacement
         // overwrites the label. UpdateBestScoreTexts depends on this being read while the text is
         // still unmodified.
-        bestScoreStringStart = arcadeBestScoreText.GetComponent<Text>().text;
+        bestScoreStringStart = arcadeBestScoreText.text;
         UpdateCoinsText();
     }
 
@@ -142,7 +142,7 @@ public class GameManager : MonoBehaviour
 
     public void ExitMainGame()
     {
-        FindObjectOfType<GameplayManager>().GetComponent<GameplayManager>().DisableCurrentLevel();
+        FindObjectOfType<GameplayManager>().DisableCurrentLevel();
 
         soundManager.StopAllSounds();
         soundManager.PlayGUISound2();
@@ -252,13 +252,13 @@ public class GameManager : MonoBehaviour
         // Music is only paused or resumed during a started game. On menus this is a no-op, so the
         // music manager need not exist there.
         if (isGameStarted)
-            FindObjectOfType<BackgroundMusicManager>().GetComponent<BackgroundMusicManager>().PauseMusic();
+            FindObjectOfType<BackgroundMusicManager>().PauseMusic();
     }
 
     public void ResumeMusic()
     {
         if (isGameStarted)
-            FindObjectOfType<BackgroundMusicManager>().GetComponent<BackgroundMusicManager>().ResumeMusic();
+            FindObjectOfType<BackgroundMusicManager>().ResumeMusic();
     }
 
     /////////////
@@ -293,7 +293,7 @@ public class GameManager : MonoBehaviour
     {
         // The fill fraction is counter over total, e.g. 3 / 10 = 0.3. changeObstacleNumber must be
         // nonzero or the float division yields infinity or NaN.
-        progressBar.UpdateBar((float)internalCounter / (float)changeObstacleNumber, reset);
+        progressBar.UpdateBar(internalCounter / changeObstacleNumber, reset);
     }
 
     public void HideProgressBar()
@@ -342,7 +342,7 @@ public class GameManager : MonoBehaviour
 
     public void ToggleBackgroundEffects()
     {
-        FindObjectOfType<GameplayManager>().GetComponent<GameplayManager>().ToggleBackgroundSFX();
+        FindObjectOfType<GameplayManager>().ToggleBackgroundSFX();
     }
     
     /// <summary>
@@ -549,7 +549,7 @@ public class GameManager : MonoBehaviour
         // Price per coin is the pack price divided by the coin count, e.g. 1 / 500 = 0.002 per
         // coin for the 500 pack and 2 / 1500 ≈ 0.00133 for the 1500 pack. coinsToAdd must be
         // nonzero or this gives infinity.
-        double price_per_coin = price / (double)coinsToAdd;
+        double price_per_coin = price / coinsToAdd;
         tenjinManager.CompletedPurchase(productId, "EUR", coinsToAdd, price_per_coin);
     }
 
