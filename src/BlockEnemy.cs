@@ -98,9 +98,9 @@ public class BlockEnemy : MonoBehaviour
         transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z);
         GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
         GetComponent<Collider2D>().enabled = true;
-        // Game mode 1 makes the block solid, other modes a trigger; both collision callbacks call
+        // Arcade mode makes the block solid, training a trigger; both collision callbacks call
         // Reset, so either way a touch restarts the sequence.
-        if (gameManager.gameMode == 1)
+        if (gameManager.gameMode == (int)GameManager.GameMode.ARCADE)
         {
             GetComponent<Collider2D>().isTrigger = false;
         }

@@ -95,9 +95,9 @@ public class EndingKey : MonoBehaviour
 
     public void ShowTexts()
     {
-        // Game mode 2 only shows the fake texts; other modes make the player jump and show the
-        // step so the key can be reached.
-        if (gameManager.gameMode == 2)
+        // Training mode only shows the fake texts; arcade mode makes the player jump and shows
+        // the step so the key can be reached.
+        if (gameManager.gameMode == (int)GameManager.GameMode.TRAINING)
         {
             StartCoroutine(ShowFakeEndingTexts());
         }
@@ -161,9 +161,9 @@ public class EndingKey : MonoBehaviour
         {
             gameManager.soundManager.StopKeyGoingDownSound();
             gameManager.soundManager.PlayTouchKeySound();
-            if(gameManager.gameMode == 1)
+            if(gameManager.gameMode == (int)GameManager.GameMode.ARCADE)
             {
-                // The score of 500 is submitted only in game mode 1.
+                // The score of 500 is submitted only in arcade mode.
                 gameManager.gameObject.GetComponent<Leaderboard>().SubmitScore(500);
             }
 

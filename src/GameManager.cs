@@ -15,7 +15,7 @@ public class GameManager : MonoBehaviour
     public int arcadeBestScore = 0;
     public int trainingBestScore = 0;
     public int inGameCoins = 0;
-    public int gameMode = 2;
+    public int gameMode = (int)GameMode.TRAINING;
     public int chosenLevel = -1; // -1 = not defined, go to main menu, other value = jump to chosen training level
 
     public Camera mainCamera;
@@ -192,7 +192,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void SaveLastReachedLevel(int levelIndex)
     {
-        if (gameMode == 1)
+        if (gameMode == (int)GameMode.ARCADE)
         {
             playerSavedData.lastArcadeLevelReached = levelIndex;
         }
@@ -313,7 +313,7 @@ public class GameManager : MonoBehaviour
         // restart the timer
         Time.timeScale = 1f;
 
-        if (gameMode == 2)
+        if (gameMode == (int)GameMode.TRAINING)
         {
             StartGame();
         }
@@ -325,11 +325,11 @@ public class GameManager : MonoBehaviour
     
     public void SetupBackgrounds()
     {
-        if (gameMode == 1)
+        if (gameMode == (int)GameMode.ARCADE)
         {
             mainCamera.backgroundColor = arcadeModeBackgroundColor;
         }
-        else if (gameMode == 2)
+        else if (gameMode == (int)GameMode.TRAINING)
         {
             mainCamera.backgroundColor = practiceModeBackgroundColor;
         }
@@ -352,13 +352,13 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void ShowConfirmPopup()
     {
-        if (gameMode == 1 && playerSavedData.lastArcadeLevelReached > 0)
+        if (gameMode == (int)GameMode.ARCADE && playerSavedData.lastArcadeLevelReached > 0)
         {
             soundManager.PlayGUISound1();
             confirmPlayPopup.SetActive(true);
             confirmPlayPopup.GetComponent<AnimatedCanvas>().Show();
         }
-        else if (gameMode == 2 && playerSavedData.maxLevelTrainingReached > 0)
+        else if (gameMode == (int)GameMode.TRAINING && playerSavedData.maxLevelTrainingReached > 0)
         {
             soundManager.PlayGUISound1();
             chooseTrainingLevelCanvas.SetActive(true);
@@ -368,11 +368,11 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            if (gameMode == 2)
+            if (gameMode == (int)GameMode.TRAINING)
             {
                 StartGame();
             }
-            else if (gameMode == 1)
+            else if (gameMode == (int)GameMode.ARCADE)
             {
                 ShowArcadeModePopup();
             }
@@ -732,7 +732,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void UpdateSavedData()
     {
-        if (gameMode == 1)
+        if (gameMode == (int)GameMode.ARCADE)
         {
             if (score > playerSavedData.arcadeBestScore)
             {
@@ -741,7 +741,7 @@ public class GameManager : MonoBehaviour
             }
 
         }
-        else if (gameMode == 2)
+        else if (gameMode == (int)GameMode.TRAINING)
         {
             if (score > playerSavedData.trainingBestScore)
             {
@@ -969,7 +969,7 @@ public class GameManager : MonoBehaviour
         UpdateTexts();
         ShowGameOverMenu();
 
-        if (gameMode == 1)
+        if (gameMode == (int)GameMode.ARCADE)
             CheckAchievements("jumps_arcade", score); // check achievements after updating score
 
     }
@@ -1112,9 +1112,9 @@ public class GameManager : MonoBehaviour
 
         // Both layers are hidden first and then the current mode's layer is re-enabled. fromStart
         // suppresses the switch sound when the menu first opens.
-        if (gameMode == 1)
+        if (gameMode == (int)GameMode.ARCADE)
             SwitchToArcadeMode(true);
-        else if (gameMode == 2)
+        else if (gameMode == (int)GameMode.TRAINING)
             SwitchToTrainingMode(true);
 
         ///////////////
@@ -1135,7 +1135,7 @@ public class GameManager : MonoBehaviour
         if ( !fromStart )
             soundManager.PlayLightsOffSound();
         
-        gameMode = 1;
+        gameMode = (int)GameMode.ARCADE;
         trainingModeLayer.SetActive(false);
         arcadeModeLayer.SetActive(true);
         SetupBackgrounds();
@@ -1146,7 +1146,7 @@ public class GameManager : MonoBehaviour
         if ( !fromStart )
             soundManager.PlayLightsOnSound();
         
-        gameMode = 2;
+        gameMode = (int)GameMode.TRAINING;
         trainingModeLayer.SetActive(true);
         arcadeModeLayer.SetActive(false);
         SetupBackgrounds();

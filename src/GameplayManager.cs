@@ -102,9 +102,9 @@ public class GameplayManager : MonoBehaviour
     void GoToLastSavedLevel()
     {
         int levelStartIndex = -1;
-        if (gameManager.gameMode == 1 && gameManager.playerSavedData.lastArcadeLevelReached > 0)
+        if (gameManager.gameMode == (int)GameManager.GameMode.ARCADE && gameManager.playerSavedData.lastArcadeLevelReached > 0)
             levelStartIndex = gameManager.playerSavedData.lastArcadeLevelReached;
-        else if (gameManager.gameMode == 2 && gameManager.chosenLevel != -1)
+        else if (gameManager.gameMode == (int)GameManager.GameMode.TRAINING && gameManager.chosenLevel != -1)
             levelStartIndex = gameManager.chosenLevel;
 
         // Only a positive start index resumes, so a saved or chosen level 0 falls through to a
@@ -120,12 +120,12 @@ public class GameplayManager : MonoBehaviour
             AE_GameResumed();
             AE_LevelChosen();
         }
-        else if (gameManager.gameMode == 2)
+        else if (gameManager.gameMode == (int)GameManager.GameMode.TRAINING)
         {
             AE_GameStarted();
             ShowTutorial();
         }
-        else if (gameManager.gameMode == 1)
+        else if (gameManager.gameMode == (int)GameManager.GameMode.ARCADE)
         {
             AE_GameStarted();
             _LoadLevel();
@@ -155,7 +155,7 @@ public class GameplayManager : MonoBehaviour
                 bossEye.GetComponent<BossEye>().OpenEye(0.5f);
             }
 
-            if (gameManager.gameMode == 1)
+            if (gameManager.gameMode == (int)GameManager.GameMode.ARCADE)
             {
                 AE_LevelFailed();
 
@@ -167,7 +167,7 @@ public class GameplayManager : MonoBehaviour
                 gameManager.SaveLastReachedLevel(0);
                 Invoke("_ShowGameOverScreen", 2f);
             }
-            else if (gameManager.gameMode == 2)
+            else if (gameManager.gameMode == (int)GameManager.GameMode.TRAINING)
             {
                 if (isInBossMode)
                 {
@@ -323,7 +323,7 @@ public class GameplayManager : MonoBehaviour
     public void BossDefeated(bool loadBonusMode = true)
     {
         bossEye.GetComponent<BossEye>().CloseEye();
-        if (gameManager.gameMode == 2)
+        if (gameManager.gameMode == (int)GameManager.GameMode.TRAINING)
             gameManager.CheckAchievements("jumps_training", gameManager.score);
         backgroundMusicManager.FadeOutMusic();
         isInBossMode = false;
@@ -576,11 +576,11 @@ public class GameplayManager : MonoBehaviour
 
     string GetGameModeString()
     {
-        if (gameManager.gameMode == 1)
+        if (gameManager.gameMode == (int)GameManager.GameMode.ARCADE)
         {
             return "arcade";
         }
-        else if (gameManager.gameMode == 2)
+        else if (gameManager.gameMode == (int)GameManager.GameMode.TRAINING)
         {
             return "training";
         }

@@ -134,7 +134,7 @@ public class LaserEnemy : MonoBehaviour
         GetComponent<Collider2D>().enabled = true;
 
         // If boss levels, is not trigger; if bonus level, is trigger
-        if (gameManager.gameMode == 1) // boss
+        if (gameManager.gameMode == (int)GameManager.GameMode.ARCADE) // boss
         {
             GetComponent<Collider2D>().isTrigger = false;
         } else

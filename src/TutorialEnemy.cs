@@ -19,7 +19,7 @@ public class TutorialEnemy : MonoBehaviour
     {
         gameManager = FindObjectOfType<GameManager>();
 
-        if (gameManager.gameMode != 2) // 2 = tutorial
+        if (gameManager.gameMode != (int)GameManager.GameMode.TRAINING)
         {
             tutorialChildText.SetActive(false);
         }
@@ -30,7 +30,7 @@ public class TutorialEnemy : MonoBehaviour
 
     void Update()
     {
-        if (gameManager.gameMode == 2 && !gameManager.tutorialPassed && !isEnemyTextDisappeared)
+        if (gameManager.gameMode == (int)GameManager.GameMode.TRAINING && !gameManager.tutorialPassed && !isEnemyTextDisappeared)
         {
             tutorialChildText.transform.position = new Vector3(transform.position.x + distanceXWithEnemy, transform.position.y, transform.position.z);
             

@@ -51,7 +51,7 @@ public class ArcadeTests
     public void TheBestScoreOnlyRisesAndArcadeKeepsTheLastLevel()
     {
         Play.Start(savedData: "{\"arcadeBestScore\":30,\"lastArcadeLevelReached\":6}");
-        Play.Game.gameMode = 1;
+        Play.Game.gameMode = (int)GameManager.GameMode.ARCADE;
         Play.Game.score = 12;
         Play.Game.UpdateSavedData();
         Play.Game.SaveLastReachedLevel(2);
