@@ -994,8 +994,7 @@ public class GameManager : MonoBehaviour
     {
         unlockCanvas1.GetComponent<AnimatedCanvas>().Hide();
 
-        GameplayManager g = FindObjectOfType<GameplayManager>();
-        g._LoadLevel();
+        FindObjectOfType<GameplayManager>()._LoadLevel();
     }
 
     public void ShowUnlockCanvas2()
@@ -1013,8 +1012,7 @@ public class GameManager : MonoBehaviour
     {
         unlockCanvas2.GetComponent<AnimatedCanvas>().Hide();
 
-        GameplayManager g = FindObjectOfType<GameplayManager>();
-        g._LoadLevel();
+        FindObjectOfType<GameplayManager>()._LoadLevel();
     }
     /////
 
@@ -1028,8 +1026,7 @@ public class GameManager : MonoBehaviour
     {
         unlockCanvas3.GetComponent<AnimatedCanvas>().Hide();
 
-        GameplayManager g = FindObjectOfType<GameplayManager>();
-        g._LoadLevel();
+        FindObjectOfType<GameplayManager>()._LoadLevel();
     }
 
     /////
@@ -1044,8 +1041,7 @@ public class GameManager : MonoBehaviour
     {
         unlockCanvas4.GetComponent<AnimatedCanvas>().Hide();
 
-        GameplayManager g = FindObjectOfType<GameplayManager>();
-        g._LoadLevel();
+        FindObjectOfType<GameplayManager>()._LoadLevel();
     }
     /////
 
