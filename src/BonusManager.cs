@@ -64,7 +64,7 @@ public class BonusManager : MonoBehaviour
 
             GameObject pathContainer = transform.GetChild(pathContainerIndex).gameObject;
             // Each coin starts at the first child of the chosen path container.
-            Vector3 spawnPosition = pathContainer.transform.GetChild(0).transform.position;
+            Vector3 spawnPosition = pathContainer.transform.GetChild(0).position;
 
             GameObject coin = Instantiate(Resources.Load("Prefabs/Coin"), spawnPosition, Quaternion.identity) as GameObject;
             coin.transform.parent = coinsContainer.transform;

@@ -49,7 +49,7 @@ public class Coin : MonoBehaviour
         pathNodes = new Transform[numberOfNodes];
         for (int i = 0; i < numberOfNodes; i++)
         {
-            pathNodes[i] = nodesContainer.transform.GetChild(i).transform;
+            pathNodes[i] = nodesContainer.transform.GetChild(i);
         }
 
         changeDirection = false;
@@ -91,13 +91,13 @@ public class Coin : MonoBehaviour
         {
             if (isActive)
             {
-                transform.position = Vector3.MoveTowards(transform.position, pathNodes[nodeIndex].transform.position, walkingSpeed * Time.deltaTime);
+                transform.position = Vector3.MoveTowards(transform.position, pathNodes[nodeIndex].position, walkingSpeed * Time.deltaTime);
 
                 // MoveTowards lands exactly on the node, so exact equality is enough to detect
                 // arrival.
-                if (transform.position.x == pathNodes[nodeIndex].transform.position.x)
+                if (transform.position.x == pathNodes[nodeIndex].position.x)
                 {
-                    if (transform.position.y == pathNodes[nodeIndex].transform.position.y)
+                    if (transform.position.y == pathNodes[nodeIndex].position.y)
                     {
                         // execute
                         // first and last coin, depending if it's a change direction node 

@@ -95,7 +95,7 @@ public class GameManager : MonoBehaviour
     {
         // The transition rect's parent is activated first; enabling the child alone would stay
         // invisible under an inactive parent.
-        transitionRect.gameObject.transform.parent.gameObject.SetActive(true);
+        transitionRect.transform.parent.gameObject.SetActive(true);
         transitionRect.gameObject.SetActive(true);
 
         confirmPlayPopup.SetActive(false);
