@@ -133,8 +133,8 @@ public class LaserEnemy : MonoBehaviour
         GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1); // hit
         GetComponent<Collider2D>().enabled = true;
 
-        // If boss levels, is not trigger; if bonus level, is trigger
-        if (gameManager.gameMode == (int)GameManager.GameMode.ARCADE) // boss
+        // Arcade mode makes the laser solid, training a trigger
+        if (gameManager.gameMode == (int)GameManager.GameMode.ARCADE)
         {
             GetComponent<Collider2D>().isTrigger = false;
         } else
